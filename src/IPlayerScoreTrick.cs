@@ -1,0 +1,7 @@
+public interface IPlayerScoreTrick {
+    void OnUpdate();
+    void EndLevel();
+    float Score { get; }
+    string Name { get; }
+    string Connective { get; }
+}

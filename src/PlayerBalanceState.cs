@@ -1,0 +1,5 @@
+public enum PlayerBalanceState {
+    Center,
+    Normal,
+    OnEdge
+}

@@ -1,0 +1,70 @@
+/*
+ * Makes a dead body float at the height of the object tagged Water, which Start records along with
+ * the body's rigidbodies, removing this component if no such object exists. Each frame, parts
+ * below the surface get depth-scaled lift, random jitter and heavy drag, and parts above get no
+ * drag. The first part to go under triggers one splash and one sound, both scaled by its vertical
+ * speed.
+ */
+using UnityEngine;
+
+public class PlayerDeadWaterDriftManager : MonoBehaviour
+{
+    float m_waterHight;
+    Rigidbody[] m_bodies;
+    bool m_isSoundPlayed;
+    float LIFT = 20.0f;
+    bool m_splashDone;
+
+    public AudioClip WaterSplashSounds;
+
+    void Start()
+    {
+        GameObject p = GameObject.FindWithTag("Water");
+        if (p)
+        {
+            m_waterHight = p.transform.position.y;
+
+            m_bodies = GetComponentsInChildren<Rigidbody>();
+        }
+        else
+        {
+            Destroy(this);
+        }
+    }
+
+  void Update()
+  {
+      foreach (Rigidbody rb in m_bodies)
+      {
+          if (rb == null)
+              continue;
+          if (rb.position.y < m_waterHight)
+          {
+              if (!m_splashDone)
+              {
+                  GameObject g = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/WaterSplash"), rb.position, Quaternion.identity);
+                  g.transform.position -= Vector3.up * 2.0f;
+                  // Falling speed is negative, so this usually clamps to 1.
+                  float f = Mathf.Clamp(rb.velocity.y * 0.05f, 1, 10);
+                  g.particleEmitter.minEmission *= f;
+                  g.particleEmitter.maxEmission *= f;
+                  g.particleEmitter.localVelocity *= f;
+                  m_splashDone = true;
+              }
+              if (!m_isSoundPlayed)
+              {
+                  m_isSoundPlayed = true;
+                  transform.parent.audio.PlayOneShot(WaterSplashSounds, Mathf.Clamp(Mathf.Abs(rb.velocity.y * 0.05f), 0, 1));
+              }
+              // Depth counts as at least 0.75, and at a depth of 2 the lift is 40 times the mass.
+              rb.AddForce(Mathf.Max(0.75f, Mathf.Abs(rb.position.y - m_waterHight)) * Vector3.up * LIFT * rb.mass + Random.insideUnitSphere * rb.mass);
+              rb.drag = 10.0f;
+          }
+          else
+          {
+              rb.drag = 0;
+          }
+      }
+
+  }
+}

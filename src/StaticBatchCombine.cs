@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class StaticBatchCombine : MonoBehaviour
+{
+	/* Setup */
+	private void Start() {
+	
+		StaticBatchingUtility.Combine(gameObject);
+	}
+}
