@@ -70,7 +70,7 @@ public class PlayerModelHandler
             Quaternion rotationFromBord = Quaternion.identity;
             Vector3 rotationEulers = MODEL_EULER_ROT_OFFSET;
 
-            if (m_playerStrl.State != PlayerState.Air && m_playerStrl.State != PlayerState.Driving)
+            if (m_playerStrl.State != PlayerState.Air && m_playerStrl.State != PlayerState.Ground)
             {
                 float xVelocity = m_playerStrl.LastSlideVLoss.magnitude / Time.deltaTime;
 
