@@ -221,7 +221,14 @@ namespace UnityEngine
 
         private static bool isLive(Behaviour pBehaviour)
         {
-            return !pBehaviour.m_destroyed && pBehaviour.enabled && pBehaviour.gameObject.activeInHierarchy;
+            for (Transform t = pBehaviour.transform; t != null; t = t.parent)
+            {
+                if (t.gameObject.m_destroyPending)
+                {
+                    return false;
+                }
+            }
+            return !pBehaviour.m_destroyed && !pBehaviour.m_destroyPending && pBehaviour.enabled && pBehaviour.gameObject.activeInHierarchy;
         }
 
         // Start runs once before the first Update of each enabled behaviour.
@@ -313,6 +320,8 @@ namespace UnityEngine
             }
             else
             {
+                // Gone at the end of the frame; no more frame messages until then.
+                pObject.m_destroyPending = true;
                 s_pendingDestroys.Add(pObject);
             }
         }

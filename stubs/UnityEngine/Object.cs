@@ -9,6 +9,7 @@ namespace UnityEngine
     {
         private string m_name = string.Empty;
         internal bool m_destroyed;
+        internal bool m_destroyPending;
         internal bool m_keepOnLoad;
 
         public virtual string name
