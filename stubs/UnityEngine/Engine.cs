@@ -394,7 +394,6 @@ namespace UnityEngine
                 copy.OnCloned();
             }
             clone.name = pOriginal.name + "(Clone)";
-            clone.transform.localScale = pOriginal.transform.localScale;
             clone.transform.position = pPosition;
             clone.transform.rotation = pRotation;
             foreach (Component c in clone.GetComponentsInChildren<Component>(true))

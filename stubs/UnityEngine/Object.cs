@@ -47,8 +47,7 @@ namespace UnityEngine
 
         public override bool Equals(object pOther)
         {
-            Object other = pOther as Object;
-            return this == other && (other != null || pOther == null);
+            return this == (pOther as Object);
         }
 
         public override int GetHashCode()
