@@ -346,7 +346,7 @@ public class GUIMainMenu : MonoBehaviour {
 				
 				
 				if(!previewDone && UtilityGUI.IsMouseOverRect(boxRect) && 
-				   UtilityGUI.IsMouseOverRect(new Rect(BOX_LEFT + BUTTON_OFFSET_LEFT, BOX_TOP + 10 + (BUTTON_HEIGHT) * i - m_scrollPos.y, BUTTON_WIDTH, BUTTON_HEIGHT))) {
+				   UtilityGUI.IsMouseOverRect(new Rect(BOX_LEFT + 10 + BUTTON_OFFSET_LEFT, BOX_TOP + 10 + (BUTTON_HEIGHT) * i - m_scrollPos.y, BUTTON_WIDTH, BUTTON_HEIGHT))) {
 					
 					string textureName = "Textures/Level Preview/" + m_previewNames[i];
 					Texture m_previewTexture = (Texture) Resources.Load(textureName);

@@ -89,7 +89,7 @@ public class MenuTests
     public void HoveringALevelShowsItsPreviewAndHoldsThePictures()
     {
         Play.Start(0);
-        Engine.MouseMove(300f, 100f); // Landing Assistance
+        Engine.MouseMove(445f, 100f); // Landing Assistance, by its right edge
         Play.Frames(1);
         Assert.NotNull(Play.Drawn("Texture", "preview_L2R_LandingAssistance"));
         Assert.Null(Play.Drawn("Texture", "freebord_cube"));
