@@ -67,6 +67,7 @@ namespace UnityEngine
         public string Text;
         public string Style;
         public Color Color;
+        public Color TextColor;
         public bool Enabled;
 
         public override string ToString()
@@ -132,6 +133,7 @@ namespace UnityEngine
             r.Text = pText;
             r.Style = pStyle == null ? null : pStyle.name;
             r.Color = color;
+            r.TextColor = pStyle == null ? Color.black : pStyle.normal.textColor;
             r.Enabled = enabled;
             Engine.ScreenList.Add(r);
             return r;
