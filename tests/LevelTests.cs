@@ -1,8 +1,6 @@
 /*
  * Jobs 6 and 7: the level HUD (timer, score counter, latest trick, Restart, Main Menu and R, low
- * quality) and the level end with its high-score dialog and top-10 list. The low-FPS notice is
- * not tested: it needs game seconds of 27 frames or fewer, and a frame never holds more than
- * 1/60 s times a timeScale that the game keeps at 1 or below.
+ * quality, low-FPS notice) and the level end with its high-score dialog and top-10 list.
  */
 using UnityEngine;
 using Xunit;
@@ -117,6 +115,31 @@ public class LevelTests
         Assert.Equal(250f, camera.far);
         PlayerController player = GameObject.FindWithTag("Player").GetComponent<PlayerController>();
         Assert.Equal("Diffuse", player.PlayerModel.renderer.sharedMaterial.shader.name);
+
+        // Low quality already: no notice on a slow machine.
+        slowFrames(70);
+        Assert.Null(Play.Drawn("Label", "LOW FPS:"));
+    }
+
+    // Frames of 1/20 s, as on a slow machine.
+    private static void slowFrames(int pCount)
+    {
+        for (int i = 0; i < pCount; i++)
+        {
+            Engine.RunFrame(0.05f);
+        }
+    }
+
+    [Fact]
+    public void SlowFramesShowTheLowFpsNoticeUntilTheFrameRateRecovers()
+    {
+        Play.Start(1);
+        slowFrames(50);
+        Assert.Null(Play.Drawn("Label", "LOW FPS:"));
+        slowFrames(20);
+        Assert.NotNull(Play.Drawn("Label", "LOW FPS:"));
+        Play.Frames(70);
+        Assert.Null(Play.Drawn("Label", "LOW FPS:"));
     }
 
     [Fact]

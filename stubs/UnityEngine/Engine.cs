@@ -61,7 +61,13 @@ namespace UnityEngine
 
         public static void RunFrame()
         {
-            Time.beginFrame();
+            RunFrame(Time.FRAME_TIME);
+        }
+
+        // A frame that took pSeconds of real time, as on a slow machine.
+        public static void RunFrame(float pSeconds)
+        {
+            Time.beginFrame(pSeconds);
             Input.beginFrame();
 
             startNew();

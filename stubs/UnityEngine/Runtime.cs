@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    // A frame is 1/60 s of real time; game time runs at timeScale.
+    // A frame is 1/60 s of real time unless the host says otherwise; game time runs at timeScale.
     public sealed class Time
     {
         internal const float FRAME_TIME = 1f / 60f;
@@ -23,11 +23,11 @@ namespace UnityEngine
         public static int frameCount { get { return s_frameCount; } }
         public static float timeSinceLevelLoad { get { return s_time - s_levelLoadTime; } }
 
-        internal static void beginFrame()
+        internal static void beginFrame(float pSeconds)
         {
             s_frameCount++;
-            s_realtime += FRAME_TIME;
-            s_deltaTime = Mathf.Min(FRAME_TIME, maximumDeltaTime) * timeScale;
+            s_realtime += pSeconds;
+            s_deltaTime = Mathf.Min(pSeconds, maximumDeltaTime) * timeScale;
             s_time += s_deltaTime;
         }
 
