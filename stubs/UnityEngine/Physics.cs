@@ -273,9 +273,10 @@ namespace UnityEngine
                     Vector3 overlap = Vector3.zero;
                     int axis = 0;
                     bool apart = false;
+                    // The depth to push out along each axis: a box inside another leaves by the nearer face.
                     for (int k = 0; k < 3; k++)
                     {
-                        overlap[k] = Mathf.Min(aMax[k], bMax[k]) - Mathf.Max(aMin[k], bMin[k]);
+                        overlap[k] = Mathf.Min(aMax[k] - bMin[k], bMax[k] - aMin[k]);
                         apart |= overlap[k] <= 0f;
                         if (overlap[k] < overlap[axis])
                         {
