@@ -45,10 +45,11 @@ namespace UnityEngine
             return !(pA == pB);
         }
 
+        // As in Unity, a destroyed object still equals itself (so lists can remove it).
         public override bool Equals(object pOther)
         {
             Object other = pOther as Object;
-            return this == other && (other != null || pOther == null);
+            return this == other && (!ReferenceEquals(other, null) || pOther == null);
         }
 
         public override int GetHashCode()
