@@ -45,9 +45,10 @@ namespace UnityEngine
             return !(pA == pB);
         }
 
+        // As in Unity, a destroyed object still equals itself (so lists can remove it).
         public override bool Equals(object pOther)
         {
-            return this == (pOther as Object);
+            return ReferenceEquals(this, pOther) || (pOther == null && m_destroyed);
         }
 
         public override int GetHashCode()
