@@ -28,15 +28,10 @@ namespace UnityEngine
 
         public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
         public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
-        public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
         public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
         public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
         public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-        public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-        public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-        public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
-        public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
 
         // t clamped to [0, 1].
         public static Color Lerp(Color pA, Color pB, float pT)
@@ -47,26 +42,6 @@ namespace UnityEngine
                 pA.g + (pB.g - pA.g) * pT,
                 pA.b + (pB.b - pA.b) * pT,
                 pA.a + (pB.a - pA.a) * pT);
-        }
-
-        public static Color operator *(Color pA, float pB)
-        {
-            return new Color(pA.r * pB, pA.g * pB, pA.b * pB, pA.a * pB);
-        }
-
-        public static Color operator *(Color pA, Color pB)
-        {
-            return new Color(pA.r * pB.r, pA.g * pB.g, pA.b * pB.b, pA.a * pB.a);
-        }
-
-        public static Color operator +(Color pA, Color pB)
-        {
-            return new Color(pA.r + pB.r, pA.g + pB.g, pA.b + pB.b, pA.a + pB.a);
-        }
-
-        public static Color operator -(Color pA, Color pB)
-        {
-            return new Color(pA.r - pB.r, pA.g - pB.g, pA.b - pB.b, pA.a - pB.a);
         }
 
         // Exact componentwise equality.

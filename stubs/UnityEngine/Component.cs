@@ -36,17 +36,10 @@ namespace UnityEngine
         public AudioSource audio { get { return m_gameObject.audio; } }
         public Animation animation { get { return m_gameObject.animation; } }
         public ParticleEmitter particleEmitter { get { return m_gameObject.particleEmitter; } }
-        public Collider collider { get { return m_gameObject.collider; } }
-        public Camera camera { get { return m_gameObject.camera; } }
 
         public T GetComponent<T>() where T : Component
         {
             return m_gameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type pType)
-        {
-            return m_gameObject.GetComponent(pType);
         }
 
         public T GetComponentInChildren<T>() where T : Component
@@ -62,21 +55,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool pIncludeInactive) where T : Component
         {
             return m_gameObject.GetComponentsInChildren<T>(pIncludeInactive);
-        }
-
-        public void SendMessage(string pMethodName)
-        {
-            m_gameObject.SendMessage(pMethodName, null);
-        }
-
-        public void SendMessage(string pMethodName, object pValue)
-        {
-            m_gameObject.SendMessage(pMethodName, pValue);
-        }
-
-        public void SendMessageUpwards(string pMethodName, object pValue)
-        {
-            m_gameObject.SendMessageUpwards(pMethodName, pValue);
         }
 
         // Called on the copy after Instantiate copied the fields.
@@ -109,10 +87,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public static void print(object pMessage)
-        {
-            Debug.Log(pMessage);
-        }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
@@ -124,12 +98,6 @@ namespace UnityEngine
         public RequireComponent(Type pRequiredComponent)
         {
             m_Type0 = pRequiredComponent;
-        }
-
-        public RequireComponent(Type pRequiredComponent, Type pRequiredComponent2)
-        {
-            m_Type0 = pRequiredComponent;
-            m_Type1 = pRequiredComponent2;
         }
     }
 }

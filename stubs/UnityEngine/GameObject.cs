@@ -15,10 +15,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string pName) : this(pName, false)
         {
         }
@@ -39,11 +35,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return m_transform; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return this; }
         }
 
         public bool active
@@ -144,8 +135,6 @@ namespace UnityEngine
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
         public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
 
         public static GameObject Find(string pName)
         {
@@ -169,11 +158,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public static GameObject FindGameObjectWithTag(string pTag)
-        {
-            return FindWithTag(pTag);
         }
 
         public void SendMessage(string pMethodName)

@@ -10,19 +10,6 @@ namespace UnityEngine
         public float m20, m21, m22, m23;
         public float m30, m31, m32, m33;
 
-        public static Matrix4x4 identity
-        {
-            get
-            {
-                Matrix4x4 m = new Matrix4x4();
-                m.m00 = 1f;
-                m.m11 = 1f;
-                m.m22 = 1f;
-                m.m33 = 1f;
-                return m;
-            }
-        }
-
         // Translation * rotation * scale.
         public static Matrix4x4 TRS(Vector3 pPos, Quaternion pQ, Vector3 pS)
         {
@@ -71,67 +58,6 @@ namespace UnityEngine
             float pw = m30 * pPoint.x + m31 * pPoint.y + m32 * pPoint.z + m33;
             float inv = 1f / pw;
             return new Vector3(px * inv, py * inv, pz * inv);
-        }
-
-        // Affine transform (bottom row ignored).
-        public Vector3 MultiplyPoint3x4(Vector3 pPoint)
-        {
-            return new Vector3(
-                m00 * pPoint.x + m01 * pPoint.y + m02 * pPoint.z + m03,
-                m10 * pPoint.x + m11 * pPoint.y + m12 * pPoint.z + m13,
-                m20 * pPoint.x + m21 * pPoint.y + m22 * pPoint.z + m23);
-        }
-
-        // Direction transform (no translation).
-        public Vector3 MultiplyVector(Vector3 pVector)
-        {
-            return new Vector3(
-                m00 * pVector.x + m01 * pVector.y + m02 * pVector.z,
-                m10 * pVector.x + m11 * pVector.y + m12 * pVector.z,
-                m20 * pVector.x + m21 * pVector.y + m22 * pVector.z);
-        }
-
-        // General inverse by cofactors; the zero matrix when singular.
-        public Matrix4x4 inverse
-        {
-            get
-            {
-                double[] a = new double[16];
-                for (int i = 0; i < 16; i++)
-                {
-                    a[i] = Get(i / 4, i % 4);
-                }
-                double[] inv = new double[16];
-                inv[0] = a[5] * a[10] * a[15] - a[5] * a[11] * a[14] - a[9] * a[6] * a[15] + a[9] * a[7] * a[14] + a[13] * a[6] * a[11] - a[13] * a[7] * a[10];
-                inv[4] = -a[4] * a[10] * a[15] + a[4] * a[11] * a[14] + a[8] * a[6] * a[15] - a[8] * a[7] * a[14] - a[12] * a[6] * a[11] + a[12] * a[7] * a[10];
-                inv[8] = a[4] * a[9] * a[15] - a[4] * a[11] * a[13] - a[8] * a[5] * a[15] + a[8] * a[7] * a[13] + a[12] * a[5] * a[11] - a[12] * a[7] * a[9];
-                inv[12] = -a[4] * a[9] * a[14] + a[4] * a[10] * a[13] + a[8] * a[5] * a[14] - a[8] * a[6] * a[13] - a[12] * a[5] * a[10] + a[12] * a[6] * a[9];
-                inv[1] = -a[1] * a[10] * a[15] + a[1] * a[11] * a[14] + a[9] * a[2] * a[15] - a[9] * a[3] * a[14] - a[13] * a[2] * a[11] + a[13] * a[3] * a[10];
-                inv[5] = a[0] * a[10] * a[15] - a[0] * a[11] * a[14] - a[8] * a[2] * a[15] + a[8] * a[3] * a[14] + a[12] * a[2] * a[11] - a[12] * a[3] * a[10];
-                inv[9] = -a[0] * a[9] * a[15] + a[0] * a[11] * a[13] + a[8] * a[1] * a[15] - a[8] * a[3] * a[13] - a[12] * a[1] * a[11] + a[12] * a[3] * a[9];
-                inv[13] = a[0] * a[9] * a[14] - a[0] * a[10] * a[13] - a[8] * a[1] * a[14] + a[8] * a[2] * a[13] + a[12] * a[1] * a[10] - a[12] * a[2] * a[9];
-                inv[2] = a[1] * a[6] * a[15] - a[1] * a[7] * a[14] - a[5] * a[2] * a[15] + a[5] * a[3] * a[14] + a[13] * a[2] * a[7] - a[13] * a[3] * a[6];
-                inv[6] = -a[0] * a[6] * a[15] + a[0] * a[7] * a[14] + a[4] * a[2] * a[15] - a[4] * a[3] * a[14] - a[12] * a[2] * a[7] + a[12] * a[3] * a[6];
-                inv[10] = a[0] * a[5] * a[15] - a[0] * a[7] * a[13] - a[4] * a[1] * a[15] + a[4] * a[3] * a[13] + a[12] * a[1] * a[7] - a[12] * a[3] * a[5];
-                inv[14] = -a[0] * a[5] * a[14] + a[0] * a[6] * a[13] + a[4] * a[1] * a[14] - a[4] * a[2] * a[13] - a[12] * a[1] * a[6] + a[12] * a[2] * a[5];
-                inv[3] = -a[1] * a[6] * a[11] + a[1] * a[7] * a[10] + a[5] * a[2] * a[11] - a[5] * a[3] * a[10] - a[9] * a[2] * a[7] + a[9] * a[3] * a[6];
-                inv[7] = a[0] * a[6] * a[11] - a[0] * a[7] * a[10] - a[4] * a[2] * a[11] + a[4] * a[3] * a[10] + a[8] * a[2] * a[7] - a[8] * a[3] * a[6];
-                inv[11] = -a[0] * a[5] * a[11] + a[0] * a[7] * a[9] + a[4] * a[1] * a[11] - a[4] * a[3] * a[9] - a[8] * a[1] * a[7] + a[8] * a[3] * a[5];
-                inv[15] = a[0] * a[5] * a[10] - a[0] * a[6] * a[9] - a[4] * a[1] * a[10] + a[4] * a[2] * a[9] + a[8] * a[1] * a[6] - a[8] * a[2] * a[5];
-
-                double det = a[0] * inv[0] + a[1] * inv[4] + a[2] * inv[8] + a[3] * inv[12];
-                Matrix4x4 r = new Matrix4x4();
-                if (det == 0.0 || double.IsNaN(det))
-                {
-                    return r;
-                }
-                double invDet = 1.0 / det;
-                for (int i = 0; i < 16; i++)
-                {
-                    r.Set(i / 4, i % 4, (float)(inv[i] * invDet));
-                }
-                return r;
-            }
         }
 
         // --- helpers ---

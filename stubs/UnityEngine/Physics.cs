@@ -77,9 +77,7 @@ namespace UnityEngine
 
     public class Joint : Component
     {
-        public Rigidbody connectedBody;
         public float breakForce = Mathf.Infinity;
-        public float breakTorque = Mathf.Infinity;
     }
 
     public class CharacterJoint : Joint
@@ -102,7 +100,6 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return m_other; } }
         public Transform transform { get { return m_other.transform; } }
-        public Collider collider { get { return m_other.GetComponent<Collider>(); } }
         public ContactPoint[] contacts { get { return m_contacts; } }
     }
 
@@ -115,9 +112,6 @@ namespace UnityEngine
 
         public Vector3 point { get { return m_point; } }
         public Vector3 normal { get { return m_normal; } }
-        public float distance { get { return m_distance; } }
-        public Collider collider { get { return m_collider; } }
-        public Transform transform { get { return m_collider.transform; } }
     }
 
     public sealed class Physics

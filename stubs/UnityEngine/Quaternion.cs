@@ -181,34 +181,6 @@ namespace UnityEngine
             return Normalized(q);
         }
 
-        // Spherical interpolation along the shorter path, t clamped to [0, 1].
-        public static Quaternion Slerp(Quaternion pA, Quaternion pB, float pT)
-        {
-            pT = Mathf.Clamp01(pT);
-            Quaternion a = Normalized(pA);
-            Quaternion b = Normalized(pB);
-            double d = (double)a.x * b.x + (double)a.y * b.y + (double)a.z * b.z + (double)a.w * b.w;
-            if (d < 0.0)
-            {
-                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-                d = -d;
-            }
-            if (d > 0.9995)
-            {
-                return Lerp(a, b, pT);
-            }
-            double theta = Math.Acos(d);
-            double sinTheta = Math.Sin(theta);
-            double wa = Math.Sin((1.0 - pT) * theta) / sinTheta;
-            double wb = Math.Sin(pT * theta) / sinTheta;
-            Quaternion q = new Quaternion(
-                (float)(wa * a.x + wb * b.x),
-                (float)(wa * a.y + wb * b.y),
-                (float)(wa * a.z + wb * b.z),
-                (float)(wa * a.w + wb * b.w));
-            return Normalized(q);
-        }
-
         public static float Dot(Quaternion pA, Quaternion pB)
         {
             return pA.x * pB.x + pA.y * pB.y + pA.z * pB.z + pA.w * pB.w;

@@ -6,17 +6,6 @@ namespace UnityEngine
         private static int s_seed = System.Environment.TickCount;
         private static System.Random s_random = new System.Random(s_seed);
 
-        // Setting it reseeds the shared generator.
-        public static int seed
-        {
-            get { return s_seed; }
-            set
-            {
-                s_seed = value;
-                s_random = new System.Random(value);
-            }
-        }
-
         // In [0, 1], both ends included.
         public static float value
         {

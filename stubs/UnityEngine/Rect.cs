@@ -80,28 +80,6 @@ namespace UnityEngine
             set { m_Height = value - m_Y; }
         }
 
-        // Setting moves the rect, keeping its size.
-        public Vector2 center
-        {
-            get { return new Vector2(m_X + m_Width / 2f, m_Y + m_Height / 2f); }
-            set
-            {
-                m_X = value.x - m_Width / 2f;
-                m_Y = value.y - m_Height / 2f;
-            }
-        }
-
-        // Min edges inside, max edges outside.
-        public bool Contains(Vector2 pPoint)
-        {
-            return pPoint.x >= xMin && pPoint.x < xMax && pPoint.y >= yMin && pPoint.y < yMax;
-        }
-
-        public bool Contains(Vector3 pPoint)
-        {
-            return pPoint.x >= xMin && pPoint.x < xMax && pPoint.y >= yMin && pPoint.y < yMax;
-        }
-
         public static bool operator ==(Rect pA, Rect pB)
         {
             return pA.m_X == pB.m_X && pA.m_Y == pB.m_Y && pA.m_Width == pB.m_Width && pA.m_Height == pB.m_Height;

@@ -8,9 +8,6 @@ namespace UnityEngine
     {
         internal int m_width;
         internal int m_height;
-
-        public int width { get { return m_width; } }
-        public int height { get { return m_height; } }
     }
 
     public class Texture2D : Texture
@@ -318,11 +315,8 @@ namespace UnityEngine
     // Holds its values; Emit adds a count between minEmission and maxEmission.
     public class ParticleEmitter : Component
     {
-        public bool emit = true;
         public float minSize = 0.1f;
         public float maxSize = 0.1f;
-        public float minEnergy = 3f;
-        public float maxEnergy = 3f;
         public float minEmission = 50f;
         public float maxEmission = 50f;
         public Vector3 worldVelocity = Vector3.zero;

@@ -69,16 +69,6 @@ namespace UnityEngine
             get { return rotation * Vector3.forward; }
         }
 
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
         // Setting the parent keeps the world pose.
         public Transform parent
         {
@@ -199,11 +189,6 @@ namespace UnityEngine
             Vector3 local = Quaternion.Inverse(rotation) * (pPoint - position);
             Vector3 scale = lossyScale;
             return new Vector3(divide(local.x, scale.x), divide(local.y, scale.y), divide(local.z, scale.z));
-        }
-
-        public Vector3 TransformDirection(Vector3 pDirection)
-        {
-            return rotation * pDirection;
         }
 
         // Turns about a world axis through a world point.

@@ -17,21 +17,12 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public Vector3(float x, float y)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = 0f;
-        }
-
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
         public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
         public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
         public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-        public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
-        public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
 
         // 0 = x, 1 = y, 2 = z.
         public float this[int pIndex]
@@ -109,26 +100,6 @@ namespace UnityEngine
         public static float Distance(Vector3 pA, Vector3 pB)
         {
             return (pA - pB).magnitude;
-        }
-
-        // t clamped to [0, 1].
-        public static Vector3 Lerp(Vector3 pA, Vector3 pB, float pT)
-        {
-            pT = Mathf.Clamp01(pT);
-            return new Vector3(
-                pA.x + (pB.x - pA.x) * pT,
-                pA.y + (pB.y - pA.y) * pT,
-                pA.z + (pB.z - pA.z) * pT);
-        }
-
-        public static Vector3 Project(Vector3 pVector, Vector3 pOnNormal)
-        {
-            float sqr = Dot(pOnNormal, pOnNormal);
-            if (sqr < Mathf.Epsilon)
-            {
-                return zero;
-            }
-            return pOnNormal * (Dot(pVector, pOnNormal) / sqr);
         }
 
         public static Vector3 operator +(Vector3 pA, Vector3 pB)
