@@ -62,12 +62,9 @@ namespace UnityEngine
             // What [RequireComponent] asks for comes first.
             foreach (RequireComponent require in pType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type needed in new Type[] { require.m_Type0, require.m_Type1 })
+                if (GetComponent(require.m_Type0) == null)
                 {
-                    if (needed != null && GetComponent(needed) == null)
-                    {
-                        AddComponent(needed);
-                    }
+                    AddComponent(require.m_Type0);
                 }
             }
             Component component = Engine.CreateComponent(pType, this);

@@ -3,8 +3,7 @@ namespace UnityEngine
 {
     public static class Random
     {
-        private static int s_seed = System.Environment.TickCount;
-        private static System.Random s_random = new System.Random(s_seed);
+        private static System.Random s_random = new System.Random();
 
         // In [0, 1], both ends included.
         public static float value
