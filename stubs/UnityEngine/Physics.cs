@@ -108,7 +108,6 @@ namespace UnityEngine
         internal Vector3 m_point;
         internal Vector3 m_normal;
         internal float m_distance;
-        internal Collider m_collider;
 
         public Vector3 point { get { return m_point; } }
         public Vector3 normal { get { return m_normal; } }
@@ -176,7 +175,6 @@ namespace UnityEngine
                 pHitInfo.m_point = pOrigin + dir * enter;
                 pHitInfo.m_normal = normal;
                 pHitInfo.m_distance = enter;
-                pHitInfo.m_collider = c;
                 found = true;
             }
             return found;
