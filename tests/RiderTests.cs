@@ -146,6 +146,9 @@ public class RiderTests
             Assert.Equal(last, r.velocity);
         }
         Assert.True(Play.Logged("Ba_da_dum"));
+        // The next frame the block stops the head, which started moving with the rider: a burst.
+        Play.Frames(1);
+        Assert.NotNull(GameObject.Find("DeathStarExplosion(Clone)"));
         // CameraWind took the dead hips (with no body it stops and destroys the camera).
         Play.Frames(30);
         Assert.True(Camera.main.audio.isPlaying);

@@ -72,6 +72,7 @@ namespace UnityEngine
 
             startNew();
             Physics.step(Time.deltaTime);
+            startNew(); // also those made during physics, before their first Update
             foreach (Behaviour b in sceneBehaviours())
             {
                 if (isLive(b) && b.m_started)
