@@ -31,7 +31,10 @@ public class BloodFlowScript : MonoBehaviour
 		{
 			foreach (GameObject g in m_BloodPlanes)
 			{
-				g.renderer.material.color = color;
+				if (g != null)
+				{
+					g.renderer.material.color = color;
+				}
 			}
 		}
 	}

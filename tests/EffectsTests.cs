@@ -104,6 +104,26 @@ public class EffectsTests
     }
 
     [Fact]
+    public void BloodColourSetAfterTheFlowRepaintsThePlanesOfTheRaysThatHit()
+    {
+        Play.Start(1);
+        // Over the ground's edge: about half the rays miss it.
+        GameObject bleeder = new GameObject("Bleeder");
+        bleeder.transform.position = new Vector3(20f, 1f, 150f);
+        BloodFlowScript flow = bleeder.AddComponent<BloodFlowScript>();
+        flow.BloodPlaneNum = 40;
+        Assert.True(Play.Until(() => GameObject.Find("BloodPlane(Clone)") != null));
+        flow.SetBloodColor(Color.green);
+        foreach (GameObject go in Object.FindObjectsOfType(typeof(GameObject)))
+        {
+            if (go.name == "BloodPlane(Clone)")
+            {
+                Assert.Equal(new Color(0f, 0.75f, 0f), go.renderer.material.color);
+            }
+        }
+    }
+
+    [Fact]
     public void AutoDestructerRemovesItsObjectAfterTimeToLive()
     {
         Play.Start(1);
