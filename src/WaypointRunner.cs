@@ -58,7 +58,7 @@ public class WaypointRunner : MonoBehaviour {
 		/* Calculate the direction and move */
 		Vector3 direction = nextWaypointPos - transform.position;
 		Vector3 dirNormalized = direction.normalized;
-		transform.position += Velocity * dirNormalized * Time.deltaTime;
+		transform.position += Mathf.Min(Velocity * Time.deltaTime, direction.magnitude) * dirNormalized; //<-- stop on the waypoint, not past it
 		
 		/* Calculate the interpolation based on the direction vector */
 		float delta = direction.magnitude / (nextWaypointPos - Waypoints[m_currentIndex].position).magnitude;

@@ -52,6 +52,13 @@ public class WorldTests
         // Past the last waypoint at 6 s it starts again from the first, not walking back.
         Play.Frames(200);
         Assert.InRange(walker.transform.position.x, -6f, -4f);
+
+        // Moving more than twice the reach distance a frame, it still reaches the last.
+        WaypointRunner runner = walker.GetComponent<WaypointRunner>();
+        runner.Velocity = 50f;
+        walker.transform.position = runner.Waypoints[0].position;
+        Assert.True(Play.Until(() => walker.transform.position.x > 5f));
+        Assert.True(Play.Until(() => walker.transform.position.x < 0f, 2));
     }
 
     [Fact]
