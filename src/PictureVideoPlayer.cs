@@ -72,6 +72,8 @@ public class PictureVideoPlayer : MonoBehaviour {
 					}
 					else if(Application.loadedLevel == 0 && m_lastTexLoadFrame + TEX_IDLE_FRAMES < Time.frameCount) {
 						m_textures[i] = m_streams[i].texture;
+						m_streams[i].Dispose();
+						m_streams[i] = null;
 						DontDestroyOnLoad(m_textures[i]);
 						m_lastTexLoadFrame = Time.frameCount;
 					}
@@ -176,7 +178,7 @@ public class PictureVideoPlayer : MonoBehaviour {
 	void Update() {
 		if(!m_allClipsLoaded && m_lastRefreshTime + REFRESH_TIME < Time.realtimeSinceStartup) {
 			for(int i = 0; i < m_clipList.Length; i++) {
-				if(!m_clipList[i].m_isReady) {
+				if(!m_clipList[i].m_isReady && !m_clipList[i].m_isFailed) { //<-- a failed clip is skipped
 					m_clipList[i].UpdateLoadingState();
 					break;
 				}

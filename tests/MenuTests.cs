@@ -2,6 +2,7 @@
  * Jobs 1 to 5: the main menu, its settings, the Controls and Credits screens, the preview and
  * picture player, and the Kongregate user; also the buttons' hover sound (UtilityGUI).
  */
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -123,6 +124,17 @@ public class MenuTests
         // A frame from the web stand-in has no asset name.
         Assert.True(Play.Until(() => Engine.ScreenList.Exists(r => r.Kind == "Texture" && r.Text == "")));
         Play.NoExceptions();
+    }
+
+    [Fact]
+    public void AClipWhosePicturesFailToDownloadIsSkippedForTheNext()
+    {
+        Play.Start(0);
+        // The first streamed clip's folder is one the web stand-in has no pictures in.
+        object[] clips = (object[])typeof(PictureVideoPlayer).GetField("m_clipList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(PictureVideoPlayer.Instance);
+        clips[1].GetType().GetField("m_folderURL", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(clips[1], "http://videos.example/none?");
+        Assert.True(Play.Until(() => Engine.ScreenList.Exists(r => r.Kind == "Texture" && r.Text == "")));
+        Assert.True(Play.Logged("Log: PictureVideoPlayer: Clip: 404"));
     }
 
     [Fact]
