@@ -27,9 +27,9 @@ public class BloodSplatFadeScript : MonoBehaviour
 		else if (startTime + lifeTime * fadeStart < Time.time)
 		// gradually fade the object over time by setting the objects alpha
 		{
-			// t is measured over a span of lifeTime·fadeStart, so with 3 and 0.5 the fade runs
+			// t is measured over the rest of the lifetime, so with 3 and 0.5 the fade runs
 			// from 1.5 s to 3 s and reaches zero exactly when the object is destroyed.
-			float t = (Time.time - (startTime + lifeTime * fadeStart)) / (lifeTime * fadeStart);
+			float t = (Time.time - (startTime + lifeTime * fadeStart)) / (lifeTime * (1.0f - fadeStart));
 			Color co = renderer.material.color;
 			co.a = startAlpha * (1.0f - t);
 			renderer.material.color = co;

@@ -28,6 +28,7 @@ public class PlayerDeadWaterDriftManager : MonoBehaviour
         }
         else
         {
+            enabled = false; // Destroy waits for the frame's end; no Update before it
             Destroy(this);
         }
     }
@@ -44,8 +45,8 @@ public class PlayerDeadWaterDriftManager : MonoBehaviour
               {
                   GameObject g = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/WaterSplash"), rb.position, Quaternion.identity);
                   g.transform.position -= Vector3.up * 2.0f;
-                  // Falling speed is negative, so this usually clamps to 1.
-                  float f = Mathf.Clamp(rb.velocity.y * 0.05f, 1, 10);
+                  // Scaled by the vertical speed, from 1 to 10 times.
+                  float f = Mathf.Clamp(Mathf.Abs(rb.velocity.y * 0.05f), 1, 10);
                   g.particleEmitter.minEmission *= f;
                   g.particleEmitter.maxEmission *= f;
                   g.particleEmitter.localVelocity *= f;
