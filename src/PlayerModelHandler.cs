@@ -20,7 +20,7 @@ public class PlayerModelHandler
     private const float MODEL_Y_OFFSET = 0.07f;
     private AnimationPose m_currentAnimationPose = AnimationPose.UNDEFINED;                 // The currently characterizing animation pose, as there are a few of them
 
-    private PlayerController m_playerStrl;
+    private PlayerController m_playerCtrl;
     private GameObject m_playerModel;
     private Transform m_playerNeckBone;
     private Transform m_playerSpineBone;
@@ -31,7 +31,7 @@ public class PlayerModelHandler
     /// </summary>
     public PlayerModelHandler(PlayerController p_playerController, GameObject p_playerModel, Transform p_playerNeckBone, Transform p_playerSpineBone)
     {
-        m_playerStrl = p_playerController;
+        m_playerCtrl = p_playerController;
         m_playerModel = p_playerModel;
         m_playerNeckBone = p_playerNeckBone;
         m_playerSpineBone = p_playerSpineBone;
@@ -53,7 +53,7 @@ public class PlayerModelHandler
         if (m_playerModel != null)
         {
             // Which animation exactly shall be performed is determined through the current state of the player and possibly further conditions:
-            if (m_playerStrl.IsAccelerating)
+            if (m_playerCtrl.IsAccelerating)
             {
                 setAnimationPose_BOMB();
             }
@@ -70,16 +70,16 @@ public class PlayerModelHandler
             Quaternion rotationFromBord = Quaternion.identity;
             Vector3 rotationEulers = MODEL_EULER_ROT_OFFSET;
 
-            if (m_playerStrl.State != PlayerState.Air && m_playerStrl.State != PlayerState.Ground)
+            if (m_playerCtrl.State != PlayerState.Air && m_playerCtrl.State != PlayerState.Ground)
             {
-                float xVelocity = m_playerStrl.LastSlideVLoss.magnitude / Time.deltaTime;
+                float xVelocity = m_playerCtrl.LastSlideVLoss.magnitude / Time.deltaTime;
 
                 if (xVelocity > 0.00001f)
                 {
-                    Vector3 xDirection = Vector3.Cross(m_playerStrl.BordDirection, m_playerStrl.BordUpVector);
+                    Vector3 xDirection = Vector3.Cross(m_playerCtrl.BordDirection, m_playerCtrl.BordUpVector);
                     Vector3 xDirectionNormalized = xDirection.normalized;
 
-                    rotationEulers.x += 2.0f * xVelocity * Mathf.Sign(Vector3.Dot(m_playerStrl.LastSlideVLoss, xDirectionNormalized));
+                    rotationEulers.x += 2.0f * xVelocity * Mathf.Sign(Vector3.Dot(m_playerCtrl.LastSlideVLoss, xDirectionNormalized));
                 }
             }
 
@@ -87,7 +87,7 @@ public class PlayerModelHandler
 
 
             rotationFromBord.eulerAngles = rotationEulers;
-            rotationFromBord = Quaternion.LookRotation(m_playerStrl.BordDirection, m_playerStrl.BordUpVector) * rotationFromBord;
+            rotationFromBord = Quaternion.LookRotation(m_playerCtrl.BordDirection, m_playerCtrl.BordUpVector) * rotationFromBord;
 
             m_playerModel.transform.localRotation = rotationFromBord;
 
@@ -99,11 +99,11 @@ public class PlayerModelHandler
             Quaternion rotationFlipNeck = Quaternion.identity;
             Quaternion rotationFlipSpine = Quaternion.identity;
 
-            float neckFlip = -Mathf.Max(0, -NECK_FLIP_ROTATION_MAX * m_playerStrl.BordUpVector.y);           // To avoid pthological cases
-            float spineFlip = -Mathf.Max(0, -SPINE_FLIP_ROTATION_MAX * m_playerStrl.BordUpVector.y);
+            float neckFlip = -Mathf.Max(0, -NECK_FLIP_ROTATION_MAX * m_playerCtrl.BordUpVector.y);           // To avoid pthological cases
+            float spineFlip = -Mathf.Max(0, -SPINE_FLIP_ROTATION_MAX * m_playerCtrl.BordUpVector.y);
 
-            rotationFlipNeck.eulerAngles = NECK_EULER_ROT_OFFSET * Vector3.Dot(m_playerStrl.BordDirection, m_playerStrl.Velocity.normalized) + new Vector3(0, neckFlip, 0);
-            rotationFlipSpine.eulerAngles = SPINE_EULER_ROT_OFFSET * Vector3.Dot(m_playerStrl.BordDirection, m_playerStrl.Velocity.normalized) + new Vector3(0, spineFlip, 0);
+            rotationFlipNeck.eulerAngles = NECK_EULER_ROT_OFFSET * Vector3.Dot(m_playerCtrl.BordDirection, m_playerCtrl.Velocity.normalized) + new Vector3(0, neckFlip, 0);
+            rotationFlipSpine.eulerAngles = SPINE_EULER_ROT_OFFSET * Vector3.Dot(m_playerCtrl.BordDirection, m_playerCtrl.Velocity.normalized) + new Vector3(0, spineFlip, 0);
 
             m_playerNeckBone.localRotation = NECK_ORIGINAL_ROTATION * rotationFlipNeck;
             m_playerSpineBone.localRotation = SPINE_ORIGINAL_ROTATION * rotationFlipSpine;
@@ -119,14 +119,14 @@ public class PlayerModelHandler
         Vector3 rotationEulers = MODEL_EULER_ROT_OFFSET;                                    // Intrinsic offset of the prefab
 
         rotationFromBord.eulerAngles = rotationEulers;
-        rotationFromBord = Quaternion.LookRotation(m_playerStrl.BordDirection, m_playerStrl.BordUpVector) * rotationFromBord;
+        rotationFromBord = Quaternion.LookRotation(m_playerCtrl.BordDirection, m_playerCtrl.BordUpVector) * rotationFromBord;
 
-        GameObject deadBodyInstance = (GameObject)GameObject.Instantiate(pDeadPlayerPrefab, m_playerStrl.Position, rotationFromBord);
+        GameObject deadBodyInstance = (GameObject)GameObject.Instantiate(pDeadPlayerPrefab, m_playerCtrl.Position, rotationFromBord);
 
         Rigidbody[] deathBodyRigitBodys = deadBodyInstance.GetComponentsInChildren<Rigidbody>();
         foreach (Rigidbody rigit in deathBodyRigitBodys)
         {
-            rigit.velocity = m_playerStrl.LastFrameVelocity;
+            rigit.velocity = m_playerCtrl.LastFrameVelocity;
         }
 
         Transform[] oldTransforms = this.m_playerModel.GetComponentsInChildren<Transform>();

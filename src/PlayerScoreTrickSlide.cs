@@ -8,7 +8,7 @@ using UnityEngine;
 
 public class PlayerScoreTrickSlide : IPlayerScoreTrick
 {
-    private PlayerController m_playerStrl;
+    private PlayerController m_playerCtrl;
     private float m_rotSlide;
     private const float ROT_TOLERANCE = 85f;
     private const float ROT_MIN_VALUE = 180f;
@@ -19,7 +19,7 @@ public class PlayerScoreTrickSlide : IPlayerScoreTrick
 
     public PlayerScoreTrickSlide(PlayerController p_playerController)
     {
-        m_playerStrl = p_playerController;
+        m_playerCtrl = p_playerController;
     }
 
     public void OnUpdate()
@@ -27,12 +27,12 @@ public class PlayerScoreTrickSlide : IPlayerScoreTrick
         m_trickScore = 0f;
         m_trickName = string.Empty;
 
-        switch (m_playerStrl.State)
+        switch (m_playerCtrl.State)
         {
             case PlayerState.Locked:
             case PlayerState.Ground:
             case PlayerState.TakeOff:
-                float rotY = m_playerStrl.FrameRotY;
+                float rotY = m_playerCtrl.FrameRotY;
                 if (rotY != 0)
                 {
                     // A rotation with the same sign, or any rotation starting from zero, extends
