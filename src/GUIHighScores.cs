@@ -80,7 +80,7 @@ public class GUIHighScores
         }
         m_scoreGetWWW = null;
 
-        bool windowCloded = UtilityGUI.ShowWindow(pTargetRect, CLOSE_BUTTON_SIZE, m_soundButtonClick, m_soundButtonOver, m_soundSource);
+        bool windowClosed = UtilityGUI.ShowWindow(pTargetRect, CLOSE_BUTTON_SIZE, m_soundButtonClick, m_soundButtonOver, m_soundSource);
 
         
         Rect headerRect = new Rect(pTargetRect.xMin, pTargetRect.yMin, pTargetRect.width, HEADER_SIZE);
@@ -135,7 +135,7 @@ public class GUIHighScores
                 {
                     m_soundSource.PlayOneShot(m_soundButtonClick);
                 }
-                windowCloded = windowCloded || Input.GetKeyUp(KeyCode.Return); 
+                windowClosed = windowClosed || Input.GetKeyUp(KeyCode.Return); 
             }
             else
             {
@@ -159,7 +159,7 @@ public class GUIHighScores
             }
         }
 
-        return !windowCloded;
+        return !windowClosed;
     }
 
     public bool ShowScoreList(Rect pTargetRect, int pLevelID)
@@ -175,13 +175,13 @@ public class GUIHighScores
         {
             m_soundSource.PlayOneShot(m_soundButtonClick);
         }
-        bool windowCloded = UtilityGUI.ShowWindow(pTargetRect, CLOSE_BUTTON_SIZE, m_soundButtonClick, m_soundButtonOver, m_soundSource) || Input.GetKeyUp(KeyCode.Return);
+        bool windowClosed = UtilityGUI.ShowWindow(pTargetRect, CLOSE_BUTTON_SIZE, m_soundButtonClick, m_soundButtonOver, m_soundSource) || Input.GetKeyUp(KeyCode.Return);
 
         
         Rect headerRect = new Rect(pTargetRect.xMin, pTargetRect.yMin, pTargetRect.width, HEADER_SIZE);
         GUI.Label(headerRect, "TOP 10 SCORES", m_listStyle);
 
-        float scoreListXMin = pTargetRect.yMin + HEADER_SIZE;
+        float scoreListYMin = pTargetRect.yMin + HEADER_SIZE;
         float scoreListYTotalHeight = pTargetRect.height - HEADER_SIZE - CLOSE_BUTTON_SIZE;
 
         if (m_scoreGetWWW == null)
@@ -199,14 +199,14 @@ public class GUIHighScores
             {
                 //Last element is blank, therefore -1
                 string[] highScore = m_scoreGetWWW.text.Split(new char[] {','});
-                float colomeWidth = pTargetRect.width / 2;
+                float columnWidth = pTargetRect.width / 2;
                 float heightPerScore = scoreListYTotalHeight / (highScore.Length - 1);
                 for (int i = 0; i < highScore.Length - 1; i++)
                 {
                     string[] nameScorePair = highScore[i].Split(new char[] { ';' });
-                    Rect nameRect = new Rect(pTargetRect.xMin, scoreListXMin + i * heightPerScore, colomeWidth, heightPerScore);
-                    Rect scoreRect = new Rect(pTargetRect.xMin + colomeWidth, scoreListXMin + i * heightPerScore, colomeWidth, heightPerScore);
-                    Rect rowBoxRect = new Rect(pTargetRect.xMin + 10, scoreListXMin + i * heightPerScore + 2f, colomeWidth * 2 - 20, heightPerScore - 4f);
+                    Rect nameRect = new Rect(pTargetRect.xMin, scoreListYMin + i * heightPerScore, columnWidth, heightPerScore);
+                    Rect scoreRect = new Rect(pTargetRect.xMin + columnWidth, scoreListYMin + i * heightPerScore, columnWidth, heightPerScore);
+                    Rect rowBoxRect = new Rect(pTargetRect.xMin + 10, scoreListYMin + i * heightPerScore + 2f, columnWidth * 2 - 20, heightPerScore - 4f);
 
                     GUI.Box(rowBoxRect, string.Empty);
 
@@ -231,7 +231,7 @@ public class GUIHighScores
             GUI.Label(pTargetRect, "...Loading Scores...", m_loadingStyle);
         }
 
-        return !windowCloded;
+        return !windowClosed;
     }
 
     private bool GUISoundButton(Rect pRect, string pText)

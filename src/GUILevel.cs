@@ -249,18 +249,18 @@ public class GUILevel : MonoBehaviour
 
         if (m_highScoreGUI != null && m_stableFramesCount > 60)
         {
-            Rect highscoreWindodRect = new Rect(Screen.width*0.15f, Screen.height*0.15f, Screen.width*0.7f, Screen.height*0.7f);
+            Rect highscoreWindowRect = new Rect(Screen.width*0.15f, Screen.height*0.15f, Screen.width*0.7f, Screen.height*0.7f);
 
             if (m_isInTop10)
             {
-                if (!m_highScoreGUI.ShowLevelEndDialog(highscoreWindodRect, getScoreWithTimeBonus(), getTimeBonus(), s_bestTrick, s_bestTrickScore.ToString()))
+                if (!m_highScoreGUI.ShowLevelEndDialog(highscoreWindowRect, getScoreWithTimeBonus(), getTimeBonus(), s_bestTrick, s_bestTrickScore.ToString()))
                 {
                     m_isInTop10 = false;                    
                 }
             }
             else
             {
-                if (!m_highScoreGUI.ShowScoreList(highscoreWindodRect, Application.loadedLevel))
+                if (!m_highScoreGUI.ShowScoreList(highscoreWindowRect, Application.loadedLevel))
                 {
                     m_highScoreGUI = null;
                     m_scoresClosed = true;
@@ -468,11 +468,11 @@ public class GUILevel : MonoBehaviour
     }
     private static string getTimeString(float pTime)
     {
-        int minuts = (int)(pTime / 60);
+        int minutes = (int)(pTime / 60);
         int seconds = ((int)pTime) % 60;
         int cents = ((int)(pTime * 100)) % 100;
 
-        string minStr = minuts.ToString();
+        string minStr = minutes.ToString();
         if (minStr.Length == 1)
         {
             minStr = "0" + minStr;

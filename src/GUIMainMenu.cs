@@ -313,7 +313,7 @@ public class GUIMainMenu : MonoBehaviour {
 	
 	int showLevelSelection() {
 		
-		int retun = -1;
+		int selectedLevel = -1;
 		
 		Rect boxRect = new Rect(BOX_LEFT, BOX_TOP, BOX_WIDTH + 5, BOX_HEIGHT + 10);
 		GUI.Box(boxRect, string.Empty);
@@ -339,7 +339,7 @@ public class GUIMainMenu : MonoBehaviour {
 			}
 			else {
 				if(GUISoundButton(buttRect, m_buttonNames[i], false)) {
-					retun = i;
+					selectedLevel = i;
 				}
 				
 				GUI.color = Color.white;
@@ -349,8 +349,8 @@ public class GUIMainMenu : MonoBehaviour {
 				   UtilityGUI.IsMouseOverRect(new Rect(BOX_LEFT + 10 + BUTTON_OFFSET_LEFT, BOX_TOP + 10 + (BUTTON_HEIGHT) * i - m_scrollPos.y, BUTTON_WIDTH, BUTTON_HEIGHT))) {
 					
 					string textureName = "Textures/Level Preview/" + m_previewNames[i];
-					Texture m_previewTexture = (Texture) Resources.Load(textureName);
-					GUI.DrawTexture(new Rect(0, m_scrollPos.y, 250, 250), m_previewTexture, ScaleMode.StretchToFill);
+					Texture previewTexture = (Texture) Resources.Load(textureName);
+					GUI.DrawTexture(new Rect(0, m_scrollPos.y, 250, 250), previewTexture, ScaleMode.StretchToFill);
 					GUI.DrawTexture(new Rect(0, m_scrollPos.y, 250, 250), (Texture) Resources.Load("Textures/Level Preview/preview_border"), ScaleMode.StretchToFill);
 					
 					previewDone = true;
@@ -378,6 +378,6 @@ public class GUIMainMenu : MonoBehaviour {
 		
 		GUI.EndScrollView();
 		
-		return retun;
+		return selectedLevel;
 	}
 }

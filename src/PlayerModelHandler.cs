@@ -123,10 +123,10 @@ public class PlayerModelHandler
 
         GameObject deadBodyInstance = (GameObject)GameObject.Instantiate(pDeadPlayerPrefab, m_playerCtrl.Position, rotationFromBord);
 
-        Rigidbody[] deathBodyRigitBodys = deadBodyInstance.GetComponentsInChildren<Rigidbody>();
-        foreach (Rigidbody rigit in deathBodyRigitBodys)
+        Rigidbody[] deadBodyRigidbodies = deadBodyInstance.GetComponentsInChildren<Rigidbody>();
+        foreach (Rigidbody body in deadBodyRigidbodies)
         {
-            rigit.velocity = m_playerCtrl.LastFrameVelocity;
+            body.velocity = m_playerCtrl.LastFrameVelocity;
         }
 
         Transform[] oldTransforms = this.m_playerModel.GetComponentsInChildren<Transform>();
