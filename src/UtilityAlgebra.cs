@@ -45,22 +45,22 @@ public class UtilityAlgebra
         return pCurrent + rate * delta.normalized;
     }
 
-    public static Vector3 GetVectorToLine(Vector3 p_PointPos, Vector3 p_LinePos, Vector3 p_LineNormal)
+    public static Vector3 GetVectorToLine(Vector3 p_PointPos, Vector3 p_LinePos, Vector3 p_LineDirection)
     {
-        float tmp1 = (p_PointPos[0] * p_LineNormal[0] +
-            p_PointPos[1] * p_LineNormal[1] +
-            p_PointPos[2] * p_LineNormal[2] -
-            p_LinePos[0] * p_LineNormal[0] -
-            p_LinePos[1] * p_LineNormal[1] -
-            p_LinePos[2] * p_LineNormal[2]);
+        float pointAlongDirection = (p_PointPos[0] * p_LineDirection[0] +
+            p_PointPos[1] * p_LineDirection[1] +
+            p_PointPos[2] * p_LineDirection[2] -
+            p_LinePos[0] * p_LineDirection[0] -
+            p_LinePos[1] * p_LineDirection[1] -
+            p_LinePos[2] * p_LineDirection[2]);
 
-        float tmp2 = (p_LineNormal[0] * p_LineNormal[0] +
-            p_LineNormal[1] * p_LineNormal[1] +
-            p_LineNormal[2] * p_LineNormal[2]);
+        float directionSqrLength = (p_LineDirection[0] * p_LineDirection[0] +
+            p_LineDirection[1] * p_LineDirection[1] +
+            p_LineDirection[2] * p_LineDirection[2]);
 
         // Lambda locates the foot of the perpendicular along the segment from p_LinePos to
-        // p_LinePos + p_LineNormal, in units of p_LineNormal.
-        float lambda = tmp1 / tmp2;
+        // p_LinePos + p_LineDirection, in units of p_LineDirection.
+        float lambda = pointAlongDirection / directionSqrLength;
 
         // A foot beyond either end returns zero, which looks the same as a point lying on the
         // segment.
@@ -68,6 +68,6 @@ public class UtilityAlgebra
             return Vector3.zero;
 
         // The result points from the foot of the perpendicular to the point.
-        return (p_PointPos - (p_LinePos + p_LineNormal * lambda));
+        return (p_PointPos - (p_LinePos + p_LineDirection * lambda));
     }
 }
