@@ -84,8 +84,7 @@ public class BloodParticleSystemScript : MonoBehaviour
             {
                 if (BloodSplatPrefab)
                 {
-					GameObject newBSplat = (GameObject) Instantiate(BloodSplatPrefab, hit.point + hit.normal*0.1f, Quaternion.FromToRotation(Vector3.up, hit.normal))
-                                               ;
+					GameObject newBSplat = (GameObject) Instantiate(BloodSplatPrefab, hit.point + hit.normal*0.1f, Quaternion.FromToRotation(Vector3.up, hit.normal));
 				    MeshRenderer renderer = newBSplat.GetComponent<MeshRenderer>();
 				    renderer.material.color =  bloodColor;
                     

@@ -120,13 +120,10 @@ public class GUILevel : MonoBehaviour
             RenderSettings.fogColor = Camera.main.backgroundColor;
             RenderSettings.fogDensity = 0.0075f;
 
-            GameObject go;
-
             // Set shaders to low quallity mode.
             foreach (Object o in GameObject.FindObjectsOfType(typeof(GameObject)))
             {
-                go = (GameObject)o;
-                UtilityGameObject.SetObjectToLowQuallity(go);
+                UtilityGameObject.SetObjectToLowQuallity((GameObject)o);
             }
             // Set far to 250 in low quallity mode.
             Camera.main.far = 250;

@@ -205,7 +205,7 @@ public class GUIMainMenu : MonoBehaviour {
 					GUI.Label(new Rect(boxlb_x + spc + 170, 100, 100, 26), "Low Quality", !isHighQuallity ? "ToggleLabelSelected" : "ToggleLabelNormal");
 
 					
-					if(lowQua && isHighQuallity != false) {
+					if(lowQua && isHighQuallity) {
 						QualitySettings.currentLevel = QualityLevel.Fastest;
 						s_isLowQuallity = true;
 					}

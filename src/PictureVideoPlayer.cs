@@ -106,15 +106,15 @@ public class PictureVideoPlayer : MonoBehaviour {
 			m_textures = new Texture[ANIMATION_FRAMES * 3];
 			
 			for(int i = 0; i < ANIMATION_FRAMES; i++) {
-				m_textures[0 + i] = (Texture) Resources.Load(LOADING_IMAGE);
+				m_textures[i] = (Texture) Resources.Load(LOADING_IMAGE);
 			}
 			
 			for(int i = ANIMATION_FRAMES; i < ANIMATION_FRAMES * 2; i++) {
-				m_textures[0 + i] = (Texture) Resources.Load("Textures/gglogo");
+				m_textures[i] = (Texture) Resources.Load("Textures/gglogo");
 			}
 			
 			for(int i = ANIMATION_FRAMES * 2; i < ANIMATION_FRAMES * 3; i++) {
-				m_textures[0 + i] = (Texture) Resources.Load("Textures/hbfacelogo");
+				m_textures[i] = (Texture) Resources.Load("Textures/hbfacelogo");
 			}
 			
 			this.m_isReady = true;
