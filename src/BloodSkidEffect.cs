@@ -23,7 +23,7 @@ public class BloodSkidEffect : MonoBehaviour
 	/// <summary>
 	/// Reciprocal of MAX_PARENT_SCALE_DIFF, used as the lower bound of the same axis-ratio test.
 	/// </summary>
-	const float MAX_PARENT_SCALE_DIFF_INV = 0.33333334f;
+	const float MAX_PARENT_SCALE_DIFF_INV = 1.0f / MAX_PARENT_SCALE_DIFF;
 
 	// Private data
 	Vector3 m_lastSkidPos = Vector3.zero;

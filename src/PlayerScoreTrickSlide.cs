@@ -93,7 +93,7 @@ public class PlayerScoreTrickSlide : IPlayerScoreTrick
             // The name rounds to a multiple of 180 using the tolerance. For 280: (280+85)/180 =
             // 2.03, truncated to 2, giving "360 Slide" and a score of 700. For 95: (95+85)/180 =
             // 1, giving "180 Slide".
-            m_trickName = ((int)((rotSlideAbs + ROT_TOLERANCE) / ROT_MIN_VALUE) * 180) + " Slide";
+            m_trickName = ((int)((rotSlideAbs + ROT_TOLERANCE) / ROT_MIN_VALUE) * ROT_MIN_VALUE) + " Slide";
         }
     }
 }
