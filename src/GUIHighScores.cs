@@ -56,17 +56,17 @@ public class GUIHighScores
         SHA1CryptoServiceProvider sha1 = new SHA1CryptoServiceProvider();
         byte[] bytes;
         string hashValue = null;
-        string tempStrng = null;
+        string hexByte = null;
 
         bytes = Encoding.ASCII.GetBytes(text);
         foreach (byte aByte in sha1.ComputeHash(bytes))
         {
-            tempStrng = System.Convert.ToString(aByte, 16);
-            if (tempStrng.Length == 1)
+            hexByte = System.Convert.ToString(aByte, 16);
+            if (hexByte.Length == 1)
             {
-                tempStrng = "0" + tempStrng;
+                hexByte = "0" + hexByte;
             }
-            hashValue += tempStrng;
+            hashValue += hexByte;
         }
         return hashValue;
     }   

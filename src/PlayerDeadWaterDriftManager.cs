@@ -9,7 +9,7 @@ using UnityEngine;
 
 public class PlayerDeadWaterDriftManager : MonoBehaviour
 {
-    float m_waterHight;
+    float m_waterHeight;
     Rigidbody[] m_bodies;
     bool m_isSoundPlayed;
     float LIFT = 20.0f;
@@ -19,10 +19,10 @@ public class PlayerDeadWaterDriftManager : MonoBehaviour
 
     void Start()
     {
-        GameObject p = GameObject.FindWithTag("Water");
-        if (p)
+        GameObject water = GameObject.FindWithTag("Water");
+        if (water)
         {
-            m_waterHight = p.transform.position.y;
+            m_waterHeight = water.transform.position.y;
 
             m_bodies = GetComponentsInChildren<Rigidbody>();
         }
@@ -39,7 +39,7 @@ public class PlayerDeadWaterDriftManager : MonoBehaviour
       {
           if (rb == null)
               continue;
-          if (rb.position.y < m_waterHight)
+          if (rb.position.y < m_waterHeight)
           {
               if (!m_splashDone)
               {
@@ -58,7 +58,7 @@ public class PlayerDeadWaterDriftManager : MonoBehaviour
                   transform.parent.audio.PlayOneShot(WaterSplashSounds, Mathf.Clamp(Mathf.Abs(rb.velocity.y * 0.05f), 0, 1));
               }
               // Depth counts as at least 0.75, and at a depth of 2 the lift is 40 times the mass.
-              rb.AddForce(Mathf.Max(0.75f, Mathf.Abs(rb.position.y - m_waterHight)) * Vector3.up * LIFT * rb.mass + Random.insideUnitSphere * rb.mass);
+              rb.AddForce(Mathf.Max(0.75f, Mathf.Abs(rb.position.y - m_waterHeight)) * Vector3.up * LIFT * rb.mass + Random.insideUnitSphere * rb.mass);
               rb.drag = 10.0f;
           }
           else
